@@ -1,0 +1,125 @@
+using System;
+using System.Text;
+using System.IO;
+
+namespace AWebCrawlor.Cache
+{
+    /// <summary>
+    /// File cache keyed by URL hash under a hidden "WebCache" folder; entries expire by file
+    /// creation time.
+    /// </summary>
+    public class WebCache
+    {
+        public enum WebCacheType { PlainText, HTML };
+        private static object syncRoot = new object();
+
+        public WebCache()
+        {
+        }
+
+        public static Boolean IsInCache(String url, String log_dir, double outdate_hours, WebCacheType webCacheType)
+        {
+            // The lock covers the check-and-delete, but SaveToCache takes no lock, so a write can
+            // overlap a read.
+            lock (syncRoot)
+            {
+                String pathAndName = GetFilePathAndName(url, log_dir, webCacheType);
+                FileInfo fi = new FileInfo(pathAndName);
+
+                if (fi.Exists)
+                {
+                    DateTime creationTime = fi.CreationTime;
+                    // An entry created more than outdate_hours ago is deleted here, e.g. a 24-hour
+                    // limit removes a file created 25 hours earlier.
+                    if (creationTime.AddHours(outdate_hours).CompareTo(DateTime.Now) < 0)
+                    {
+                        File.Delete(fi.FullName);
+                        return false;
+                    }
+                    else
+                    {
+                        return true;
+                    }
+                }
+                else
+                {
+                    return false;
+                }
+
+            }
+        }
+
+        static public string GetFromCache(String url, String log_dir, WebCacheType webCacheType)
+        {
+            lock (syncRoot)
+            {
+                String pathAndName = GetFilePathAndName(url, log_dir, webCacheType);
+                try
+                {
+                    using (StreamReader sr = new StreamReader(pathAndName, Encoding.UTF8))
+                    {
+                        String line = sr.ReadToEnd();
+                        return line;
+                    }
+                }
+                catch
+                {
+                    // Any read error returns null rather than throwing.
+                    return null;
+                }
+            }
+        }
+
+        static public void SaveToCache(String content, String url, String log_dir, WebCacheType webCacheType)
+        {
+            String pathAndName = GetFilePathAndName(url, log_dir, webCacheType);
+            // Overwrites any existing file; content is always stored as UTF-8, matching
+            // GetFromCache.
+            using (StreamWriter resultText = new StreamWriter(pathAndName, false, System.Text.Encoding.UTF8))
+            {
+                resultText.Write(content);
+            }
+        }
+
+        public static string GetFilePathAndName(String url, string log_dir, WebCacheType webCacheType)
+        {
+            DirectoryInfo di = null;
+            try
+            {
+                // An empty log_dir means a WebCache folder relative to the current directory.
+                if (log_dir.Length != 0 && !log_dir.EndsWith("/") && !log_dir.EndsWith("\\"))
+                {
+                    log_dir += "/";
+                }
+                di = new DirectoryInfo(log_dir + "WebCache");
+                di.Attributes = FileAttributes.Hidden;
+                if (!Directory.Exists(log_dir + "WebCache"))
+                {
+                    di.Create();
+                }
+            }
+            catch
+            {
+                di.Create();
+            }
+
+            // String.GetHashCode is not stable across processes or runtimes and can collide, so
+            // two URLs may share one file and a restarted program may miss earlier entries.
+            string log_file_name = url.GetHashCode().ToString();
+            log_file_name = log_dir + "WebCache/" + log_file_name + ".wpc";
+            //wpc=WebPageCache
+            //the 1 suffix is for plainText formatt
+            //the 2 suffix is for html formatt
+            if (webCacheType == WebCacheType.PlainText)
+            {
+                log_file_name += "1";
+            }
+            if (webCacheType == WebCacheType.HTML)
+            {
+                log_file_name += "2";
+            }
+
+            return log_file_name;
+        }
+    }
+}

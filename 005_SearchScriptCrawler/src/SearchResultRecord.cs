@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+
+namespace SearchScriptCrawler
+{
+    /// <summary>
+    /// One matched item; Nodes holds the records found by following Weblink one level deeper, or
+    /// null.
+    /// </summary>
+    public class SearchResultRecord
+    {
+        private SearchScript searchScript;
+        private String parentUrl;
+        private String time;
+        private List<SearchResultRecord> nodes;
+        private String title;
+        private String content;
+        private String weblink; 
+        public SearchScript SearchScript
+        {
+            get
+            {
+                return searchScript;
+            }
+            set
+            {
+                searchScript = value;
+            }
+        }
+        public List<SearchResultRecord> Nodes
+        {
+            get
+            {
+                return nodes;
+            }
+            set
+            {
+                nodes = value;
+            }
+        }
+
+        public String Time
+        {
+            get
+            {
+                return time;
+            }
+            set
+            {
+                time = value;
+            }
+        }
+        public String Title
+        {
+            get
+            {
+                return title;
+            }
+            set
+            {
+                title = value;
+            }
+        }
+        public String Content
+        {
+            get
+            {
+                return content;
+            }
+            set
+            {
+                content = value;
+            }
+        }
+        public String Weblink
+        {
+            get
+            {
+                // A link containing "://" after position 0 is returned as is; an empty link falls
+                // back to the parent url.
+                String returnValue = weblink.Trim();
+
+                if (returnValue.IndexOf("://") > 0)
+                {
+                    return returnValue;
+                }
+                if(weblink=="")
+                    return parentUrl;
+                if (weblink.StartsWith("/"))
+                {
+                    returnValue = RemovePath(parentUrl)+weblink;
+                }
+                else if (parentUrl!="")
+                {
+                    returnValue = GetWebpageFilename(parentUrl) +"/"+ returnValue;
+                }
+                
+                return returnValue;
+             }
+            set
+            {
+                weblink = value;
+            }
+        }
+        public SearchResultRecord(String time, String title, String content, String parentUrl, String weblink, SearchScript searchScript)
+        {
+            this.time = time;
+            this.title = title;
+            this.content = content;
+            this.parentUrl = parentUrl;
+            this.weblink = weblink;
+            this.searchScript = searchScript;
+        }
+        private String RemoveProtocol(String url)
+        {
+            url=url.Trim();
+            int i = url.IndexOf("://");
+            if (i >= 0)
+            {
+                url = url.Substring(i+3);
+            }
+            if (url.EndsWith("/"))
+                url = url.Substring(0, url.Length - 1);
+            return url;
+        }
+        private String RemovePath(String url)
+        {
+            url = RemoveProtocol(url);
+            int i = url.IndexOf("/");
+            if (i >= 0)
+            {
+                url = url.Substring(0, i);
+            }
+            return url;
+        }
+        /// <summary>
+        /// Drops the protocol, any trailing slash and the last path segment; a bare host is left
+        /// unchanged.
+        /// </summary>
+        private String GetWebpageFilename(String url)
+        {           
+            url = RemoveProtocol(url);
+            if (url.LastIndexOf("/") > 0)
+            {
+                int i = url.LastIndexOf("/");
+                url = url.Remove(i);
+            }
+            return url;
+        }
+       
+    }
+   
+}
