@@ -120,6 +120,20 @@ namespace AWebCrawlor
             return GetHTMLWebpageFromURL(url, timeout_for_each_page_try, encoding, 0);
         }
 
+        /// <summary>
+        /// Tries the fetch up to number_of_tries times and returns the first page that is not
+        /// empty, else an empty string.
+        /// </summary>
+        public static String GetHTMLWebpageFromURL(string url, int number_of_tries, int timeout_for_each_page_try, Encoding encoding)
+        {
+            for (int i = 0; i < number_of_tries; i++)
+            {
+                String webpageSource = GetHTMLWebpageFromURL(url, timeout_for_each_page_try, encoding);
+                if (webpageSource != "") return webpageSource;
+            }
+            return "";
+        }
+
         private static String GetHTMLWebpageFromURL(string url, int timeout_for_each_page_try, Encoding encoding, int redirectsFollowed)
         {
             int protocol_end_index = url.IndexOf("://");

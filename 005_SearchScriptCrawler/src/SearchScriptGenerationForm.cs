@@ -837,12 +837,13 @@ namespace SearchScriptCrawler
                     result = element.Name;
                 }
             } else {
-                // Text nodes add no name of their own. They pass through to the sibling or parent
-                // before them, and one with neither yields "".
+                // Text nodes add no name of their own. They pass through to the sibling before
+                // them; a first child starts its parent's next line with an empty name, so the
+                // element after it is one step on. One with neither yields "".
                 if (node.Previous != null) {
                     result = GetDataNodeSearchPath(node.Previous);
                 } else if (node.Parent != null) {
-                    result = GetDataNodeSearchPath(node.Parent);
+                    result = GetDataNodeSearchPath(node.Parent) + "\r\n";
                 } else {
                     result = "";
                 }
@@ -953,8 +954,9 @@ namespace SearchScriptCrawler
         }
 
         /// <summary>
-        /// Clears every check mark, then sets the one matching encoding. Storing the encoding in
-        /// the level's script lets a later level switch restore it.
+        /// Clears every check mark, then sets the one matching encoding; an imported script holds
+        /// a copy of the encoding, so they are compared by value. Storing the encoding in the
+        /// level's script lets a later level switch restore it.
         /// </summary>
         private void SelectEncoding(Encoding encoding) {
             //Set all checked to false
@@ -970,25 +972,25 @@ namespace SearchScriptCrawler
             if (encoding == null) {
                 menuItemAuto.Checked = true;
             }
-            if (encoding == Encoding.ASCII) {
+            if (Encoding.ASCII.Equals(encoding)) {
                 menuItemASCII.Checked = true;
             }
-            if (encoding == Encoding.Unicode) {
+            if (Encoding.Unicode.Equals(encoding)) {
                 menuItemUnicode.Checked = true;
             }
-            if (encoding == Encoding.UTF7) {
+            if (Encoding.UTF7.Equals(encoding)) {
                 menuItemUTF7.Checked = true;
             }
-            if (encoding == Encoding.UTF8) {
+            if (Encoding.UTF8.Equals(encoding)) {
                 menuItemUTF8.Checked = true;
             }
-            if (encoding == Encoding.BigEndianUnicode) {
+            if (Encoding.BigEndianUnicode.Equals(encoding)) {
                 menuItemUnicodeBigEndia.Checked = true;
             }
-            if (encoding == Encoding.GetEncoding("GB2312")) {
+            if (Encoding.GetEncoding("GB2312").Equals(encoding)) {
                 menuItemGB2312.Checked = true;
             }
-            if (encoding == Encoding.GetEncoding("BIG5")) {
+            if (Encoding.GetEncoding("BIG5").Equals(encoding)) {
                 menuItemBig5.Checked = true;
             }
             searchScriptSet[currentLevel - 1].HttpEncoding = encoding;
