@@ -803,7 +803,8 @@ namespace SearchScriptCrawler
                     //record Url
                     textBoxUrl.Text = searchScriptSet[currentLevel - 1].Url;
 
-                    using (StreamReader sr = new StreamReader(OpenHtmlFileDialog.FileName, GetHTMLEncoding())) {
+                    // Auto (a null encoding) reads the file with the default encoding.
+                    using (StreamReader sr = new StreamReader(OpenHtmlFileDialog.FileName, GetHTMLEncoding() ?? Encoding.Default)) {
                         html = sr.ReadToEnd();
                         sr.Close();
                     }
