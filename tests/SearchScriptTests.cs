@@ -133,11 +133,12 @@ namespace Tests
         public void AnExportedScriptSetIsImportedBack()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".asim");
-            Assert.True(Serializer.SerializeObject(new ArrayList(TwoLevels()), file, false));
+            List<SearchScript> scripts = TwoLevels();
+            Assert.True(Serializer.SerializeObject(new ArrayList(scripts), file, false));
 
             List<SearchScript> back = ((ArrayList)Serializer.DeSerializeObject(file, false)).Cast<SearchScript>().ToList();
 
-            Assert.Equal(TwoLevels().Select(s => s.Url + "|" + s.SearchPath + "|" + s.RegexPattern), back.Select(s => s.Url + "|" + s.SearchPath + "|" + s.RegexPattern));
+            Assert.Equal(scripts.Select(s => s.Url + "|" + s.SearchPath + "|" + s.RegexPattern), back.Select(s => s.Url + "|" + s.SearchPath + "|" + s.RegexPattern));
             Assert.Null(back[0].HttpEncoding);
             Assert.Equal(Encoding.UTF8, back[1].HttpEncoding);
             Assert.Equal(2, SearchScriptBasedCrawler.SearchRecords(back).Count);

@@ -39,10 +39,7 @@ namespace MIL.Html
         private string Render(bool xhtml)
         {
             StringBuilder builder = new StringBuilder();
-            foreach (HtmlNode node in nodes)
-            {
-                node.Render(builder, xhtml);
-            }
+            nodes.Render(builder, xhtml);
             return builder.ToString();
         }
     }

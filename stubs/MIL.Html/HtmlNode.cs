@@ -104,10 +104,7 @@ namespace MIL.Html
                 return;
             }
             builder.Append(startTag);
-            foreach (HtmlNode node in nodes)
-            {
-                node.Render(builder, xhtml);
-            }
+            nodes.Render(builder, xhtml);
             builder.Append("</" + name + ">");
         }
     }
@@ -150,6 +147,14 @@ namespace MIL.Html
         internal int Count
         {
             get { return list.Count; }
+        }
+
+        internal void Render(StringBuilder builder, bool xhtml)
+        {
+            foreach (HtmlNode node in list)
+            {
+                node.Render(builder, xhtml);
+            }
         }
 
         internal HtmlNode Neighbour(HtmlNode node, int offset)
