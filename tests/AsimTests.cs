@@ -162,6 +162,33 @@ namespace Tests
         }
 
         [Fact]
+        public void DeleteRemovesTheSelectedSourceAfterThePageIsRefreshedAsMonoDoesBeforeTheClick()
+        {
+            LocalDataBase database = new LocalDataBase();
+            database.SearchScriptSetList = new SortedList<string, List<SearchScript>>
+            {
+                { "One", new List<SearchScript> { new SearchScript("http://127.0.0.1/1", "html", "(?<Title>a)", null) } },
+                { "Two", new List<SearchScript> { new SearchScript("http://127.0.0.1/2", "html", "(?<Title>a)", null) } }
+            };
+            database.ActiveSourceNameList.AddRange(new[] { "One", "Two" });
+            using (Options options = new Options(database))
+            {
+                options.Show();
+                FieldOf<ListView>(options, "listViewSearchScriptSetList").Items[0].Selected = true;
+                typeof(Control).GetMethod("OnEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(FieldOf<TabPage>(options, "tabPageSearchScript"), new object[] { EventArgs.Empty });
+                FieldOf<Button>(options, "buttonDelete").PerformClick();
+
+                Assert.Equal(new[] { "Two" }, options.SearchScriptSetList.Keys);
+                Assert.Equal(new object[] { "Two" }, database.ActiveSourceNameList.ToArray());
+            }
+        }
+
+        private static T FieldOf<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        [Fact]
         public void GenerateHtmlFillsEveryToken()
         {
             MessageRecord record = new MessageRecord("1", "12-01 09:30", "Src", "A <b> title", "<p>Body</p>", "https://127.0.0.1/a/", false);

@@ -317,6 +317,9 @@ namespace ASIM
 
         private void UpdateUI()
         {
+            List<string> selectedSourceNames = new List<string>();
+            foreach (ListViewItem selectedItem in listViewSearchScriptSetList.SelectedItems)
+                selectedSourceNames.Add(selectedItem.SubItems[1].Text);
             listViewSearchScriptSetList.Items.Clear();
             
             listViewSearchScriptSetList.BeginUpdate();
@@ -331,7 +334,7 @@ namespace ASIM
 
                 ListViewItem activeItem = new ListViewItem(new string[] { "", sourceName, website });
                 activeItem.Checked = isActive;
-                listViewSearchScriptSetList.Items.Add(activeItem);
+                listViewSearchScriptSetList.Items.Add(activeItem).Selected = selectedSourceNames.Contains(sourceName);
             }
             listViewSearchScriptSetList.EndUpdate();
         }
