@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using MIL.Html;
 using Obvevia;
 using SearchScriptCrawler;
@@ -127,6 +128,34 @@ namespace Tests
             Assert.Equal(new[] { "First", "Second & last" }, signified.Select(r => r.Title));
             Assert.Equal(new[] { "one", "two" }, signified.Select(r => r.Content));
             Assert.Equal(server.Root.Substring(7) + "d1.html", signified[0].Weblink);
+        }
+
+        [Fact]
+        public void TheGeneratorStartedAsTheProgramDoesEndsOnFinish()
+        {
+            Thread thread = new Thread(() =>
+            {
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 300 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms)
+                    {
+                        if (form is SearchScriptGenerationForm && form.Visible)
+                        {
+                            timer.Stop();
+                            ((System.Windows.Forms.Button)form.Controls.Find("buttonFinish", true)[0]).PerformClick();
+                            return;
+                        }
+                    }
+                };
+                timer.Start();
+                typeof(SearchScriptGenerationForm).Assembly.EntryPoint.Invoke(null, null);
+            });
+            thread.IsBackground = true;
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+
+            Assert.True(thread.Join(30000));
         }
 
         [Fact]

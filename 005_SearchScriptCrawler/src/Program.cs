@@ -9,7 +9,7 @@ namespace SearchScriptCrawler
         static void Main()
         {
             Application.EnableVisualStyles();
-            Application.Run(new SearchScriptGenerationForm());
+            new SearchScriptGenerationForm().ShowDialog();
         }
     }
 }
