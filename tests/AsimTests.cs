@@ -1,11 +1,14 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using AAlertMessageBox;
 using ASIM;
 using MELNORA;
+using Obvevia;
 using SearchScriptCrawler;
 using Xunit;
 
@@ -183,9 +186,83 @@ namespace Tests
             }
         }
 
-        private static T FieldOf<T>(object owner, string name)
+        internal static T FieldOf<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Once a dialog with this title shows, types fileName (if any) into its file name box and
+        /// clicks the button.
+        /// </summary>
+        internal static void AnswerDialog(string title, string button, string fileName)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form dialog in Application.OpenForms)
+                {
+                    if (dialog.Text != title || !dialog.Visible) continue;
+                    timer.Stop();
+                    foreach (Control control in dialog.Controls)
+                    {
+                        ComboBox box = control as ComboBox;
+                        if (fileName != null && box != null && box.DropDownStyle == ComboBoxStyle.DropDown) box.Text = fileName;
+                    }
+                    foreach (Control control in dialog.Controls)
+                    {
+                        if (control is Button && control.Text == button) ((Button)control).PerformClick();
+                    }
+                    return;
+                }
+            };
+            timer.Start();
+        }
+
+        [Fact]
+        public void AddTakesTheScriptsOfAFileAndLeavesOutAFileWithNone()
+        {
+            string mixed = Path.GetFullPath("Mixed.asim"), empty = Path.GetFullPath("Empty.asim");
+            Serializer.SerializeObject(new ArrayList { "not a script", new SearchScript("http://127.0.0.1/m", "html", "(?<Title>a)", null) }, mixed, false);
+            Serializer.SerializeObject(new ArrayList(), empty, false);
+            using (Options options = new Options(new LocalDataBase()))
+            {
+                options.Show();
+                foreach (string file in new[] { mixed, empty })
+                {
+                    AnswerDialog("Open", "Open", file);
+                    FieldOf<Button>(options, "buttonAdd").PerformClick();
+                }
+
+                Assert.Equal(new[] { "Mixed" }, options.SearchScriptSetList.Keys);
+                Assert.Equal("http://127.0.0.1/m", options.SearchScriptSetList["Mixed"][0].Url);
+                Assert.Single(options.SearchScriptSetList["Mixed"]);
+                Assert.Single(FieldOf<ListView>(options, "listViewSearchScriptSetList").Items);
+            }
+        }
+
+        [Fact]
+        public void AgreeingToEndTheSessionStopsTheCrawlersAndSaves()
+        {
+            LocalDataBase saved = new LocalDataBase();
+            saved.SearchScriptSetList = new SortedList<string, List<SearchScript>> { { "Src", new List<SearchScript> { new SearchScript("http://127.0.0.1:" + TestServer.FreePort() + "/", "html", "(?<Title>a)", null) } } };
+            saved.ActiveSourceNameList.Add("Src");
+            saved.AutoStartRetrievingEngine = true;
+            saved.Save();
+            using (ASIMForm form = new ASIMForm())
+            {
+                form.Show();
+                List<Thread> crawlers = new List<Thread>(FieldOf<List<Thread>>(form, "workerThreads"));
+                File.Delete("LocalDataBase.dat");
+
+                AnswerDialog("Reminer", "OK", null);
+                object[] arguments = { Message.Create(form.Handle, 0x0011, IntPtr.Zero, IntPtr.Zero) };
+                typeof(ASIMForm).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, arguments);
+
+                Assert.Single(crawlers);
+                Assert.True(crawlers[0].Join(5000));
+                Assert.True(File.Exists("LocalDataBase.dat"));
+            }
         }
 
         [Fact]
@@ -202,7 +279,7 @@ namespace Tests
                 }
                 Assert.Contains("12-01 09:30", html);
                 Assert.Contains("A &lt;b&gt; title", html);
-                Assert.Contains("<p>Body</p>", html);
+                Assert.Contains("&lt;p&gt;Body&lt;/p&gt;", html);
                 Assert.Contains("http://127.0.0.1/a", html);
                 Assert.Contains("ASIM " + typeof(ASIMForm).Assembly.GetName().Version, html);
             }

@@ -173,7 +173,7 @@ namespace ASIM
 
         private bool QualifiedAsSearchResult(MessageRecord mr)
         {
-            if (database.SearchFilter == "") { return true; }
+            if (database.SearchFilter.Trim() == "") { return true; }
 
             string[] llS = database.SearchFilter.Split(new char[] { ' ', '+', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             bool rB = false;
@@ -644,7 +644,11 @@ namespace ASIM
                 {
                     try
                     {
-                        MessageRecord tempMessageRecord = database.MessageList[messageRecordSignature] as MessageRecord;
+                        MessageRecord tempMessageRecord;
+                        lock (database.SyncRoot)
+                        {
+                            tempMessageRecord = database.MessageList[messageRecordSignature] as MessageRecord;
+                        }
 
                         this.webBrowser.DocumentText = GenerateHTML(tempMessageRecord);
                         this.statusStrip.Items[0].Text = tempMessageRecord.Time;
@@ -666,7 +670,7 @@ namespace ASIM
             outputHTML = outputHTML.Replace("-Time", WebUtility.HtmlEncode(mr.Time));
             outputHTML = outputHTML.Replace("-From-", WebUtility.HtmlEncode(mr.Source));
             outputHTML = outputHTML.Replace("-Title", WebUtility.HtmlEncode(mr.Title));
-            outputHTML = outputHTML.Replace("-Content-", mr.Content);
+            outputHTML = outputHTML.Replace("-Content-", WebUtility.HtmlEncode(mr.Content));
 
             string weblink = "http://" + RemoveProtocol(mr.Weblink);
             outputHTML = outputHTML.Replace("-SourceLink-", WebUtility.HtmlEncode(weblink));
@@ -750,6 +754,7 @@ namespace ASIM
             {
                 if (MessageBox.Show("Shut down ASIM?", "Reminer", MessageBoxButtons.OKCancel) == DialogResult.OK)
                 {
+                    StopRetrieving();
                     systemClose = true;
                 }
             }

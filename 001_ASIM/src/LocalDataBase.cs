@@ -227,8 +227,7 @@ namespace ASIM
                         this.isRunning = false; // should be false, because of the whole program are just starting up.
                         this.messageList = tmp.messageList;
                         this.searchScriptSetList = tmp.searchScriptSetList;
-                        // From here on the instance uses the lock object that came from the file.
-                        this.syncRoot = tmp.SyncRoot;
+                        // The lock object is kept: other threads may be waiting on it.
                         this.autoResizeListView = tmp.autoResizeListView; // 是否自动重新适应界面容器大小
                         this.autoStartRetrievingEngine = tmp.AutoStartRetrievingEngine; // 是否自动开启搜索引擎
                     }
@@ -347,9 +346,10 @@ namespace ASIM
         {
             
             
-                    // This takes no lock and does not touch the file. Its defaults differ from the
-                    // constructor: the engine auto-start is set to true here, and list-view
-                    // auto-resize ends up false. It returns this so a call can be chained.
+                    // This takes no lock, does not touch the file and keeps the lock object. Its
+                    // defaults differ from the constructor: the engine auto-start is set to true
+                    // here, and list-view auto-resize ends up false. It returns this so a call can
+                    // be chained.
                     this.activeMessaging = true;
                     this.activeMessagingFilter = "Input Money Riser Filter Here";
                     this.searchFilter = "";
@@ -357,7 +357,6 @@ namespace ASIM
                     this.messageList = new SortedList();
                     this.searchScriptSetList = new SortedList();
                     this.activeSourceNameList = new ArrayList();
-                    this.syncRoot = new object();
                     this.autoResizeListView = false;
                     this.autoStartRetrievingEngine = true;
                     return this;
@@ -371,20 +370,23 @@ namespace ASIM
         {
             // messageList is keyed by the source-plus-title string built in
             // AddSearchResultRecords. A key that is not present is silently ignored.
-            if (this.MessageList.Contains(messageRecordSignature))
+            lock (this.SyncRoot)
             {
-                try
+                if (this.MessageList.Contains(messageRecordSignature))
                 {
-                    MessageRecord tmpMessageRecord = this.MessageList[messageRecordSignature] as MessageRecord;
-                    // The record is changed in place, so the same instance held by the display
-                    // queue sees the read flag too.
-                    tmpMessageRecord.HasBeenRead = true;
-                }
-                catch (Exception ex)
-                {
-                    Trace.TraceError(ex.ToString());
-                }
+                    try
+                    {
+                        MessageRecord tmpMessageRecord = this.MessageList[messageRecordSignature] as MessageRecord;
+                        // The record is changed in place, so the same instance held by the display
+                        // queue sees the read flag too.
+                        tmpMessageRecord.HasBeenRead = true;
+                    }
+                    catch (Exception ex)
+                    {
+                        Trace.TraceError(ex.ToString());
+                    }
 
+                }
             }
         }
     }

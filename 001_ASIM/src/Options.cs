@@ -299,7 +299,10 @@ namespace ASIM
                 if (deserialized == null)
                     return;
                 for (int i = 0; i < deserialized.Count; i++)
-                    searchScriptSet.Add(deserialized[i] as SearchScript);
+                    if (deserialized[i] is SearchScript)
+                        searchScriptSet.Add(deserialized[i] as SearchScript);
+                if (searchScriptSet.Count == 0)
+                    return;
                 System.IO.FileInfo fileInfo = new System.IO.FileInfo(openFileDialog.FileName);
                 string sourceName = fileInfo.Name.Replace(fileInfo.Extension, "");
                 if (!searchScriptSetList.ContainsKey(sourceName))
