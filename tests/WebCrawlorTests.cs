@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using AWebCrawlor;
@@ -22,9 +23,12 @@ namespace Tests
             Encoding gb2312 = Encoding.GetEncoding("GB2312");
             server.Page("gb.html", n => gb2312.GetBytes("<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=gb2312\"></head><body>中文新闻</body></html>"));
 
+            server.Page("gb5.html", n => gb2312.GetBytes("<html><head><meta charset=\"gb2312\"></head><body>中文新闻</body></html>"));
+
             string page = WebCrawlor.GetHTMLWebpageFromURL(server.Root + "gb.html", 3, 5000, null);
 
             Assert.Contains("中文新闻", page);
+            Assert.Contains("中文新闻", WebCrawlor.GetHTMLWebpageFromURL(server.Root + "gb5.html", 3, 5000, null));
         }
 
         [Fact]
@@ -32,8 +36,12 @@ namespace Tests
         {
             server.Page("old.html", "<html><head><META HTTP-EQUIV=Refresh CONTENT=\"0; URL=" + server.Root + "new.html\"></head></html>");
             server.Page("new.html", "<html><body>moved here</body></html>");
+            server.Page("quoted.html", "<html><head><meta http-equiv=\"refresh\" content=\"0; url=" + server.Root + "new.html\"></head></html>");
+            server.Page("relative.html", "<html><head><META HTTP-EQUIV=Refresh CONTENT=\"0; URL=/new.html\"></head></html>");
 
             Assert.Contains("moved here", WebCrawlor.GetHTMLWebpageFromURL(server.Root + "old.html", 3, 5000, Encoding.UTF8));
+            Assert.Contains("moved here", WebCrawlor.GetHTMLWebpageFromURL(server.Root + "quoted.html", 3, 5000, Encoding.UTF8));
+            Assert.Contains("moved here", WebCrawlor.GetHTMLWebpageFromURL(server.Root + "relative.html", 3, 5000, Encoding.UTF8));
         }
 
         [Fact]
@@ -75,6 +83,25 @@ namespace Tests
         }
 
         [Fact]
+        public void UrlsWithTheSameStringHashKeepTheirOwnCacheEntries()
+        {
+            Dictionary<int, string> seen = new Dictionary<int, string>();
+            string first = null, second = null;
+            for (int i = 0; first == null; i++)
+            {
+                string path = "p" + i + ".html";
+                int hash = (server.Root + path).GetHashCode();
+                if (seen.ContainsKey(hash)) { first = seen[hash]; second = path; }
+                else seen[hash] = path;
+            }
+            server.Page(first, "<p>first</p>");
+            server.Page(second, "<p>second</p>");
+
+            Assert.Equal("<p>first</p>", WebCrawlor.GetHTMLWebpageFromURL(server.Root + first, 5000, cachePath, 1, Encoding.UTF8));
+            Assert.Equal("<p>second</p>", WebCrawlor.GetHTMLWebpageFromURL(server.Root + second, 5000, cachePath, 1, Encoding.UTF8));
+        }
+
+        [Fact]
         public void BlankPlainTextIsNotCached()
         {
             server.Page("blank.html", "<html><body><p> </p></body></html>");
@@ -89,7 +116,7 @@ namespace Tests
         public void FinalLinkIsTheLastPageOfARefreshChain()
         {
             server.Page("r1.html", "<META HTTP-EQUIV=\"Refresh\" CONTENT=\"0; URL=" + server.Root + "r2.html\">");
-            server.Page("r2.html", "<META HTTP-EQUIV=\"Refresh\" CONTENT=\"0; URL=" + server.Root + "end.html\">");
+            server.Page("r2.html", "<META HTTP-EQUIV=\"Refresh\" CONTENT=\"0; URL=end.html\">");
             server.Page("end.html", "<p>end</p>");
 
             Assert.Equal(server.Root + "end.html", WebCrawlor.GetFinalLinkOfPageRedirection(server.Root + "r1.html", 5000, null));

@@ -23,9 +23,9 @@ namespace AWebCrawlor
             StreamReader reader = new StreamReader(stream, Encoding.Default);
             string html = reader.ReadToEnd();
 
-            // Captures everything after "charset=" up to the first quote, so a value like
-            // charset=utf-8" yields "utf-8".
-            Regex regex = new Regex(@"(?i)<meta\s.*charset(\s)*=(?<Encoding>(.)*?)[""']");
+            // Captures everything after "charset=" and an optional opening quote up to the next
+            // quote, so both charset=utf-8" and charset="utf-8" yield "utf-8".
+            Regex regex = new Regex(@"(?i)<meta\s.*charset(\s)*=[""']?(?<Encoding>(.)*?)[""']");
 
             string encodingString = "";
 
@@ -177,14 +177,15 @@ namespace AWebCrawlor
     
                                 //invoke method again if redirect.
                                 Regex regex = new Regex(@"(?i)<META\s*HTTP-EQUIV\s*" +
-                                    @"=\s*Refresh\s*CONTENT\s*=""((.)*?)URL\s*=(?<RedirectLink>(.)*?)""");
+                                    @"=\s*[""']?Refresh[""']?\s*CONTENT\s*=""((.)*?)URL\s*=(?<RedirectLink>(.)*?)""");
                                 // The recursion depth is capped by the request's
                                 // MaximumAutomaticRedirections, so a page that refreshes to itself
                                 // cannot loop forever.
                                 if (redirectsFollowed < req.MaximumAutomaticRedirections && regex.IsMatch(webpageSource))
                                 {
                                     Match match = regex.Match(webpageSource);
-                                    String direLink = match.Groups["RedirectLink"].ToString();
+                                    // A relative link is taken from this page's address.
+                                    String direLink = new Uri(uri, match.Groups["RedirectLink"].ToString().Trim()).ToString();
                                     // The followed page gets a null encoding so its own charset is
                                     // detected, and its source replaces this one.
                                     webpageSource = GetHTMLWebpageFromURL(direLink, timeout_for_each_page_try, null, redirectsFollowed + 1);
@@ -254,7 +255,7 @@ namespace AWebCrawlor
                                 if (redirectsFollowed < req.MaximumAutomaticRedirections && regex.IsMatch(webpageSource))
                                 {
                                     Match match = regex.Match(webpageSource);
-                                    String direLink = match.Groups["RedirectLink"].ToString();
+                                    String direLink = new Uri(uri, match.Groups["RedirectLink"].ToString().Trim()).ToString();
                                     finalLink = GetFinalLinkOfPageRedirection(direLink, timeout_for_each_page_try, null, redirectsFollowed + 1);
                                 }
                             }

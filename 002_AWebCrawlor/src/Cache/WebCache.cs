@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using System.IO;
+using System.Security.Cryptography;
 
 namespace AWebCrawlor.Cache
 {
@@ -19,8 +20,8 @@ namespace AWebCrawlor.Cache
 
         public static Boolean IsInCache(String url, String log_dir, double outdate_hours, WebCacheType webCacheType)
         {
-            // The lock covers the check-and-delete, but SaveToCache takes no lock, so a write can
-            // overlap a read.
+            // The lock covers the check-and-delete; SaveToCache and GetFromCache take the same
+            // lock, so a write cannot overlap a read.
             lock (syncRoot)
             {
                 String pathAndName = GetFilePathAndName(url, log_dir, webCacheType);
@@ -75,9 +76,12 @@ namespace AWebCrawlor.Cache
             String pathAndName = GetFilePathAndName(url, log_dir, webCacheType);
             // Overwrites any existing file; content is always stored as UTF-8, matching
             // GetFromCache.
-            using (StreamWriter resultText = new StreamWriter(pathAndName, false, System.Text.Encoding.UTF8))
+            lock (syncRoot)
             {
-                resultText.Write(content);
+                using (StreamWriter resultText = new StreamWriter(pathAndName, false, System.Text.Encoding.UTF8))
+                {
+                    resultText.Write(content);
+                }
             }
         }
 
@@ -103,9 +107,9 @@ namespace AWebCrawlor.Cache
                 di.Create();
             }
 
-            // String.GetHashCode is not stable across processes or runtimes and can collide, so
-            // two URLs may share one file and a restarted program may miss earlier entries.
-            string log_file_name = url.GetHashCode().ToString();
+            // The name is the URL's SHA-256 in hex, the same in every process and runtime, so
+            // entries survive a restart and two URLs do not share one file.
+            string log_file_name = BitConverter.ToString(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(url))).Replace("-", "");
             log_file_name = log_dir + "WebCache/" + log_file_name + ".wpc";
             //wpc=WebPageCache
             //the 1 suffix is for plainText formatt
