@@ -99,7 +99,7 @@ namespace Tests
 
             Assert.Equal(new[] { "12-01", "12-02" }, records.Select(r => r.Time));
             Assert.Equal(new[] { "First", "Second & last" }, records.Select(r => r.Title));
-            Assert.Equal(new[] { server.Root.Substring(7) + "d1.html", server.Root.Substring(7) + "d2.html" }, records.Select(r => r.Weblink));
+            Assert.Equal(new[] { server.Root + "d1.html", server.Root + "d2.html" }, records.Select(r => r.Weblink));
         }
 
         [Fact]
@@ -127,7 +127,90 @@ namespace Tests
             Assert.Equal(new[] { "12-01", "12-02" }, signified.Select(r => r.Time));
             Assert.Equal(new[] { "First", "Second & last" }, signified.Select(r => r.Title));
             Assert.Equal(new[] { "one", "two" }, signified.Select(r => r.Content));
-            Assert.Equal(server.Root.Substring(7) + "d1.html", signified[0].Weblink);
+            Assert.Equal(server.Root + "d1.html", signified[0].Weblink);
+        }
+
+        [Fact]
+        public void LinksOnAFolderPageLeadIntoThatFolder()
+        {
+            server.Page("news/", ListPage);
+            server.Page("news/d1.html", "<html><body><h1>First</h1><div class=\"text\"><p>inside</p></div></body></html>");
+            List<SearchScript> scripts = TwoLevels();
+            scripts[0].Url = server.Root + "news/";
+
+            List<SearchResultRecord> tree = SearchScriptBasedCrawler.SearchRecords(scripts);
+
+            Assert.Equal(server.Root + "news/d1.html", tree[0].Weblink);
+            Assert.Equal("inside", tree[0].Nodes.Single().Content);
+        }
+
+        private static void Click(SearchScriptGenerationForm form, string button)
+        {
+            AsimTests.FieldOf<System.Windows.Forms.Button>(form, button).PerformClick();
+        }
+
+        [Fact]
+        public void AutoSelectPicksTheNextQuotedRunFromTheCaretOrAfterTheLastPick()
+        {
+            using (SearchScriptGenerationForm form = new SearchScriptGenerationForm())
+            {
+                form.Show();
+                System.Windows.Forms.TextBox regex = form.textBoxRegex;
+                regex.Text = "x \"ab\" \"cd\"";
+
+                regex.Select(7, 0);
+                Click(form, "buttonAutoSelect");
+                Assert.Equal("cd", regex.SelectedText);
+
+                regex.Select(0, 0);
+                Click(form, "buttonAutoSelect");
+                Assert.Equal("ab", regex.SelectedText);
+                Click(form, "buttonAutoSelect");
+                Assert.Equal("cd", regex.SelectedText);
+            }
+        }
+
+        [Fact]
+        public void AnotherLevelStartsWithItsOwnPatternAndNoUndo()
+        {
+            using (SearchScriptGenerationForm form = new SearchScriptGenerationForm())
+            {
+                form.Show();
+                form.textBoxRegex.Text = "abc";
+                form.textBoxRegex.SelectAll();
+                Click(form, "buttonTitle");
+
+                AsimTests.FieldOf<System.Windows.Forms.MenuItem>(form, "menuItemLevel2").PerformClick();
+
+                Assert.False(AsimTests.FieldOf<System.Windows.Forms.Button>(form, "buttonUndo").Enabled);
+                Assert.Equal("(?<Title>(.)*?)", form.SearchScriptSet[0].RegexPattern);
+                Assert.Equal("", form.SearchScriptSet[1].RegexPattern);
+            }
+        }
+
+        [Fact]
+        public void ImportFromAHigherLevelStartsOverOnLevelOne()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".asim");
+            string empty = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".asim");
+            Assert.True(Serializer.SerializeObject(new ArrayList { new SearchScript(server.Root + "list.html", "html", ListPattern, Encoding.UTF8) }, file, false));
+            Assert.True(Serializer.SerializeObject(new ArrayList(), empty, false));
+            using (SearchScriptGenerationForm form = new SearchScriptGenerationForm())
+            {
+                form.Show();
+                System.Windows.Forms.MenuItem import = AsimTests.FieldOf<System.Windows.Forms.MenuItem>(form, "menuItemImportSearchScritp");
+                AsimTests.FieldOf<System.Windows.Forms.MenuItem>(form, "menuItemLevel3").PerformClick();
+
+                AsimTests.AnswerDialog("Open", "Open", file);
+                import.PerformClick();
+                Assert.Equal("Search Script Generation Level 1", form.Text);
+                Assert.Equal(ListPattern, form.textBoxRegex.Text);
+                Assert.Equal(Encoding.UTF8, form.SearchScriptSet.Single().HttpEncoding);
+
+                AsimTests.AnswerDialog("Open", "Open", empty);
+                import.PerformClick();
+                Assert.Equal("", form.SearchScriptSet.Single().Url);
+            }
         }
 
         [Fact]

@@ -88,11 +88,11 @@ namespace SearchScriptCrawler
                     return parentUrl;
                 if (weblink.StartsWith("/"))
                 {
-                    returnValue = RemovePath(parentUrl)+weblink;
+                    returnValue = GetProtocol(parentUrl) + RemovePath(parentUrl)+weblink;
                 }
                 else if (parentUrl!="")
                 {
-                    returnValue = GetWebpageFilename(parentUrl) +"/"+ returnValue;
+                    returnValue = GetProtocol(parentUrl) + GetWebpageFilename(parentUrl) +"/"+ returnValue;
                 }
                 
                 return returnValue;
@@ -110,6 +110,15 @@ namespace SearchScriptCrawler
             this.parentUrl = parentUrl;
             this.weblink = weblink;
             this.searchScript = searchScript;
+        }
+        /// <summary>
+        /// The url's scheme with "://", or "" when it has none.
+        /// </summary>
+        private String GetProtocol(String url)
+        {
+            url = url.Trim();
+            int i = url.IndexOf("://");
+            return i > 0 ? url.Substring(0, i + 3) : "";
         }
         private String RemoveProtocol(String url)
         {
@@ -134,13 +143,14 @@ namespace SearchScriptCrawler
             return url;
         }
         /// <summary>
-        /// Drops the protocol, any trailing slash and the last path segment; a bare host is left
-        /// unchanged.
+        /// Drops the protocol, any trailing slash and the last path segment; a bare host, or a
+        /// url ending in a slash (a folder), keeps its path.
         /// </summary>
         private String GetWebpageFilename(String url)
         {           
+            bool isFolder = url.Trim().EndsWith("/");
             url = RemoveProtocol(url);
-            if (url.LastIndexOf("/") > 0)
+            if (!isFolder && url.LastIndexOf("/") > 0)
             {
                 int i = url.LastIndexOf("/");
                 url = url.Remove(i);

@@ -896,7 +896,7 @@ namespace SearchScriptCrawler
                 tvwDOM.SelectedNode.Text = node.ToString();
                 BuildTree(((MIL.Html.HtmlElement)node).Nodes, tvwDOM.SelectedNode.Nodes);
             } else {
-                tvwDOM.SelectedNode.Text = this.Text;
+                tvwDOM.SelectedNode.Text = "(text)";
             }
         }
 
@@ -1039,9 +1039,9 @@ namespace SearchScriptCrawler
             // selection.
             SearchedRegex = new Regex(@"(""(.)*?"")|(>(.)*?\\\<)");
             if (SearchedRegex.IsMatch(textBoxRegex.Text, textBoxRegex.SelectionStart + textBoxRegex.SelectionLength)) {
-                // Widens the selection by one character, when it does not start at 0 and there is
-                // room, so the following search begins one position further on.
-                if ((textBoxRegex.SelectionStart != 0) && (textBoxRegex.SelectionStart + textBoxRegex.SelectionLength + 1 <= textBoxRegex.Text.Length - 1)) {
+                // Widens the selection by one character, when there is one that does not start at 0
+                // and there is room, so the following search begins past the delimiter that ends it.
+                if ((textBoxRegex.SelectionStart != 0) && (textBoxRegex.SelectionLength != 0) && (textBoxRegex.SelectionStart + textBoxRegex.SelectionLength + 1 <= textBoxRegex.Text.Length - 1)) {
                     textBoxRegex.SelectionLength = textBoxRegex.SelectionLength + 1;
                 }
                 Match referMatch = SearchedRegex.Match(textBoxRegex.Text, textBoxRegex.SelectionStart + textBoxRegex.SelectionLength);
@@ -1326,6 +1326,10 @@ namespace SearchScriptCrawler
             }
             Text = "Search Script Generation Level " + level;
             currentLevel = level;
+            // The undo history belongs to the level that was on screen, so it starts again empty.
+            textboxRegexStateList.Clear();
+            currentTextboxRegexState = new LinkedListNode<TextBoxRegexState>(new TextBoxRegexState("", 0, 0));
+            ReconfigUndoAndRedoButtons();
             //if current level is more than the record level, add search script without information to original
             while (searchScriptSet.Count < currentLevel) {
                 searchScriptSet.Add(new SearchScript("", "", "", null));
@@ -1389,7 +1393,7 @@ namespace SearchScriptCrawler
             // The default name ends with the day-month-two-digit-year date.
             sfd.FileName = "+Untitled " + DateTime.Now.ToString("dd-MM-yy");
             sfd.OverwritePrompt = true;
-            sfd.InitialDirectory = @"%userprofile%\Desktop";
+            sfd.InitialDirectory = Environment.ExpandEnvironmentVariables("%userprofile%") + "\\Desktop";
             if (sfd.ShowDialog() == DialogResult.OK) {
                 ArrayList al = new ArrayList();
                 for (int i = 0; i < searchScriptSet.Count; i++) {
@@ -1410,18 +1414,19 @@ namespace SearchScriptCrawler
         private void menuItemImportSearchScritp_Click(object sender, EventArgs e) {
             OpenFileDialog ofd = new OpenFileDialog();
             ofd.Filter = "ASIM Script (*.asim)|*.asim";
-            ofd.InitialDirectory = @"%userprofile%\Desktop";
+            ofd.InitialDirectory = Environment.ExpandEnvironmentVariables("%userprofile%") + "\\Desktop";
 
             if (ofd.ShowDialog() == DialogResult.OK) {
                 // Import replaces every level with the file's list. Selecting level 1 afterwards
-                // refreshes the boxes, the URL and the encoding menu.
+                // refreshes the boxes, the URL and the encoding menu, and gives a file with no
+                // levels an empty level 1.
                 ArrayList al = Serializer.DeSerializeObject(ofd.FileName, false) as ArrayList;
                 searchScriptSet.Clear();
                 for (int i = 0; i < al.Count; i++) {
                     searchScriptSet.Add(al[i] as SearchScript);
                 }
-                SelectEncoding(searchScriptSet[0].HttpEncoding);
                 SelectSearchLevel(1);
+                SelectEncoding(searchScriptSet[0].HttpEncoding);
             }
 
             Environment.CurrentDirectory = Application.StartupPath;
