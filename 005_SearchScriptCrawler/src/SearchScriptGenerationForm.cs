@@ -1418,15 +1418,14 @@ namespace SearchScriptCrawler
 
             if (ofd.ShowDialog() == DialogResult.OK) {
                 // Import replaces every level with the file's list. Selecting level 1 afterwards
-                // refreshes the boxes, the URL and the encoding menu, and gives a file with no
-                // levels an empty level 1.
+                // refreshes the boxes, the URL and the encoding menu (from level 1's script), and
+                // gives a file with no levels an empty level 1.
                 ArrayList al = Serializer.DeSerializeObject(ofd.FileName, false) as ArrayList;
                 searchScriptSet.Clear();
                 for (int i = 0; i < al.Count; i++) {
                     searchScriptSet.Add(al[i] as SearchScript);
                 }
                 SelectSearchLevel(1);
-                SelectEncoding(searchScriptSet[0].HttpEncoding);
             }
 
             Environment.CurrentDirectory = Application.StartupPath;
