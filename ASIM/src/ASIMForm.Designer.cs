@@ -40,7 +40,7 @@ namespace ASIM
             this.contextMenuStripNotifyIcon = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.contextMenuItemOptions = new System.Windows.Forms.ToolStripMenuItem();
             this.contextMenuItemAbout = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem2 = new System.Windows.Forms.ToolStripMenuItem();
+            this.contextMenuItemSave = new System.Windows.Forms.ToolStripMenuItem();
             this.contextMenuItemExit = new System.Windows.Forms.ToolStripMenuItem();
             this.webBrowser = new System.Windows.Forms.WebBrowser();
             this.listView = new System.Windows.Forms.ListView();
@@ -52,7 +52,7 @@ namespace ASIM
             this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemStart = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemStop = new System.Windows.Forms.ToolStripMenuItem();
-            this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItemSave = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemExit = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemGoto = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemTools = new System.Windows.Forms.ToolStripMenuItem();
@@ -93,7 +93,7 @@ namespace ASIM
             this.contextMenuStripNotifyIcon.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.contextMenuItemOptions,
             this.contextMenuItemAbout,
-            this.toolStripMenuItem2,
+            this.contextMenuItemSave,
             this.contextMenuItemExit});
             this.contextMenuStripNotifyIcon.Name = "contextMenuStripForNotifyIcon";
             this.contextMenuStripNotifyIcon.Size = new System.Drawing.Size(144, 92);
@@ -113,19 +113,19 @@ namespace ASIM
             this.contextMenuItemAbout.Text = "&About ASIM...";
             this.contextMenuItemAbout.Click += new System.EventHandler(this.contextMenuItemAbout_Click);
             // 
-            // toolStripMenuItem2
+            // contextMenuItemSave
             // 
-            this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-            this.toolStripMenuItem2.Size = new System.Drawing.Size(143, 22);
-            this.toolStripMenuItem2.Text = "&Save";
-            this.toolStripMenuItem2.Click += new System.EventHandler(this.toolStripMenuItem2_Click);
+            this.contextMenuItemSave.Name = "contextMenuItemSave";
+            this.contextMenuItemSave.Size = new System.Drawing.Size(143, 22);
+            this.contextMenuItemSave.Text = "&Save";
+            this.contextMenuItemSave.Click += new System.EventHandler(this.contextMenuItemSave_Click);
             // 
             // contextMenuItemExit
             // 
             this.contextMenuItemExit.Name = "contextMenuItemExit";
             this.contextMenuItemExit.Size = new System.Drawing.Size(143, 22);
             this.contextMenuItemExit.Text = "E&xit";
-            this.contextMenuItemExit.Click += new System.EventHandler(this.exitToolStripMenuItem1_Click);
+            this.contextMenuItemExit.Click += new System.EventHandler(this.contextMenuItemExit_Click);
             // 
             // webBrowser
             // 
@@ -201,7 +201,7 @@ namespace ASIM
             this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.toolStripMenuItemStart,
             this.toolStripMenuItemStop,
-            this.toolStripMenuItem1,
+            this.toolStripMenuItemSave,
             this.toolStripMenuItemExit});
             this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
             this.fileToolStripMenuItem.Size = new System.Drawing.Size(35, 20);
@@ -222,12 +222,12 @@ namespace ASIM
             this.toolStripMenuItemStop.Text = "St&op";
             this.toolStripMenuItemStop.Click += new System.EventHandler(this.toolStripMenuItemStop_Click);
             // 
-            // toolStripMenuItem1
+            // toolStripMenuItemSave
             // 
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new System.Drawing.Size(152, 22);
-            this.toolStripMenuItem1.Text = "&Save";
-            this.toolStripMenuItem1.Click += new System.EventHandler(this.toolStripMenuItem1_Click);
+            this.toolStripMenuItemSave.Name = "toolStripMenuItemSave";
+            this.toolStripMenuItemSave.Size = new System.Drawing.Size(152, 22);
+            this.toolStripMenuItemSave.Text = "&Save";
+            this.toolStripMenuItemSave.Click += new System.EventHandler(this.toolStripMenuItemSave_Click);
             // 
             // toolStripMenuItemExit
             // 
@@ -459,8 +459,8 @@ namespace ASIM
         private ToolStripMenuItem contextMenuItemExit;
         private ToolStripMenuItem toolStripMenuItemStart;
         private ToolStripMenuItem toolStripMenuItemStop;
-        private ToolStripMenuItem toolStripMenuItem1;
-        private ToolStripMenuItem toolStripMenuItem2;
+        private ToolStripMenuItem toolStripMenuItemSave;
+        private ToolStripMenuItem contextMenuItemSave;
         private ColumnHeader columnHeaderID;
         private ToolStripMenuItem toolStripMenuItemGoto;
         private ToolStripStatusLabel toolStripStatusLabelTime;

@@ -154,19 +154,19 @@ namespace ASIM
                 }
                 else
                 {
-                    string[] llS = database.ActiveMessagingFilter.Split(new char[] { ' ', '+', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                    bool rB = false;
+                    string[] keywords = database.ActiveMessagingFilter.Split(new char[] { ' ', '+', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    bool found = false;
 
                     string fullSearchString = mr.Source + mr.Title + mr.Content + mr.Weblink;
-                    for (int i = 0; i < llS.Length; i++)
+                    for (int i = 0; i < keywords.Length; i++)
                     {
-                        if (fullSearchString.IndexOf(llS[i]) >= 0)
+                        if (fullSearchString.IndexOf(keywords[i]) >= 0)
                         {
-                            rB = true;
+                            found = true;
                             break;
                         }
                     }
-                    return rB;
+                    return found;
                 }
             }
         }
@@ -175,21 +175,21 @@ namespace ASIM
         {
             if (database.SearchFilter.Trim() == "") { return true; }
 
-            string[] llS = database.SearchFilter.Split(new char[] { ' ', '+', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-            bool rB = false;
+            string[] keywords = database.SearchFilter.Split(new char[] { ' ', '+', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            bool found = false;
 
             string fullSearchString = mr.Source + mr.Title + mr.Content + mr.Weblink;
 
-            for (int i = 0; i < llS.Length; i++)
+            for (int i = 0; i < keywords.Length; i++)
             {
-                if (fullSearchString.IndexOf(llS[i]) >= 0)
+                if (fullSearchString.IndexOf(keywords[i]) >= 0)
                 {
-                    rB = true;
+                    found = true;
                     break;
                 }
             }
 
-            return rB;
+            return found;
         }
 
         private delegate void UpdateUIHandler();
@@ -350,7 +350,7 @@ namespace ASIM
             UpdateUI();
         }
 
-        private void exitToolStripMenuItem1_Click(object sender, EventArgs e)
+        private void contextMenuItemExit_Click(object sender, EventArgs e)
         {
             StopRetrieving();
 
@@ -475,7 +475,7 @@ namespace ASIM
                 try
                 {
                     List<SearchResultRecord> treeSearchResultRecords = SearchScriptBasedCrawler.SearchRecords(searchScriptList);
-                    treeSearchResultRecords = PreProcessSearchResourtRecords(treeSearchResultRecords);
+                    treeSearchResultRecords = PreProcessSearchResultRecords(treeSearchResultRecords);
 
                     database.AddSearchResultRecords(providerName, treeSearchResultRecords);
                 }
@@ -495,7 +495,7 @@ namespace ASIM
 
         }
 
-        private List<SearchResultRecord> PreProcessSearchResourtRecords(List<SearchResultRecord> treeSearchResultRecords)
+        private List<SearchResultRecord> PreProcessSearchResultRecords(List<SearchResultRecord> treeSearchResultRecords)
         {
             List<SearchResultRecord> listSearchResultRecords = SearchScriptBasedCrawler.SearchResultTreeToList(treeSearchResultRecords);
             listSearchResultRecords = SearchScriptBasedCrawler.SignifySearchScriptResults(listSearchResultRecords);
@@ -700,7 +700,7 @@ namespace ASIM
             database.ActiveMessagingFilter = textBoxMoneyRiserFilter.Text;
         }
 
-        private void toolStripMenuItem1_Click(object sender, EventArgs e)
+        private void toolStripMenuItemSave_Click(object sender, EventArgs e)
         {
             database.Save();
         }
@@ -721,7 +721,7 @@ namespace ASIM
             this.SetupOptions();
         }
 
-        private void toolStripMenuItem2_Click(object sender, EventArgs e)
+        private void contextMenuItemSave_Click(object sender, EventArgs e)
         {
             database.Save();
         }
@@ -749,8 +749,8 @@ namespace ASIM
 
         protected override void WndProc(ref Message m)
         {
-            int PCWM_SHUTDOWNREQUEST = 0x0011;
-            if (m.Msg == PCWM_SHUTDOWNREQUEST)
+            int WM_QUERYENDSESSION = 0x0011;
+            if (m.Msg == WM_QUERYENDSESSION)
             {
                 if (MessageBox.Show("Shut down ASIM?", "Reminer", MessageBoxButtons.OKCancel) == DialogResult.OK)
                 {

@@ -92,8 +92,7 @@ namespace ASIM
                         ArrayList tmpSearchScriptSet = this.searchScriptSetList.GetByIndex(i) as ArrayList;
                         for (int j = 0; j < tmpSearchScriptSet.Count; j++)
                         {
-                            SearchScript tmp = tmpSearchScriptSet[j] as SearchScript;
-                            listSearchScripts.Add(tmp);
+                            listSearchScripts.Add(tmpSearchScriptSet[j] as SearchScript);
                         }
                         string key = this.searchScriptSetList.GetKey(i).ToString();
                         sortedListSearchScripts.Add(key, listSearchScripts);
@@ -109,18 +108,15 @@ namespace ASIM
                 lock (this.SyncRoot)
                 {
                     SortedList tmpSortedList = new SortedList();
-                    SortedList<string, List<SearchScript>> tmpSortedListSearchScripts = value;
-                    for (int i = 0; i < tmpSortedListSearchScripts.Count; i++)
+                    for (int i = 0; i < value.Count; i++)
                     {
-                        List<SearchScript> listSearchScripts = tmpSortedListSearchScripts.Values[i];
+                        List<SearchScript> listSearchScripts = value.Values[i];
                         ArrayList tmpArrayListSearchScripts = new ArrayList();
                         for (int j = 0; j < listSearchScripts.Count; j++)
                         {
-                            SearchScript tmpSearchScript = listSearchScripts[j];
-                            tmpArrayListSearchScripts.Add(tmpSearchScript);
+                            tmpArrayListSearchScripts.Add(listSearchScripts[j]);
                         }
-                        string tmpKey = tmpSortedListSearchScripts.Keys[i].ToString();
-                        tmpSortedList.Add(tmpKey, tmpArrayListSearchScripts);
+                        tmpSortedList.Add(value.Keys[i], tmpArrayListSearchScripts);
                     }
                     this.searchScriptSetList = tmpSortedList;
                 }
@@ -191,7 +187,6 @@ namespace ASIM
             this.searchScriptSetList = new SortedList();
             this.activeSourceNameList = new ArrayList();
             this.syncRoot = new object();
-            this.autoResizeListView = false; 
             this.autoResizeListView = true; 
         }
 
@@ -276,7 +271,7 @@ namespace ASIM
                 {
                     // Entries whose text is empty are left out. A null entry throws here and
                     // leaves the old set of that name already removed.
-                    if( searchScriptSet[i].ToString().Length > 0 && searchScriptSet[i].ToString().Length > 0)
+                    if( searchScriptSet[i].ToString().Length > 0)
                     {
                         tmpSearchScriptSet.Add(searchScriptSet[i]);
                     }

@@ -165,7 +165,7 @@ namespace ASIM
             this.buttonClose.TabIndex = 3;
             this.buttonClose.Text = "Close";
             this.buttonClose.UseVisualStyleBackColor = true;
-            this.buttonClose.Click += new EventHandler(this.button2_Click);
+            this.buttonClose.Click += new EventHandler(this.buttonClose_Click);
             // 
             // tabPageOther
             // 
@@ -374,7 +374,7 @@ namespace ASIM
             }
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void buttonClose_Click(object sender, EventArgs e)
         {
             this.DialogResult = DialogResult.OK;
         }
