@@ -54,12 +54,8 @@ namespace AWebCrawlor
             if (url.IndexOf("://") < 0) url = "http://" + url;
 
             string html = GetHTMLWebpageFromURL(url, timeoutMiliSecond, encoding);
-            
-            string plainText = "";
 
-            plainText = GetInnerText(html);
-
-            return plainText;
+            return GetInnerText(html);
         }
 
         private static string GetInnerText(string html)
@@ -185,10 +181,10 @@ namespace AWebCrawlor
                                 {
                                     Match match = regex.Match(webpageSource);
                                     // A relative link is taken from this page's address.
-                                    String direLink = new Uri(uri, match.Groups["RedirectLink"].ToString().Trim()).ToString();
+                                    String redirectLink = new Uri(uri, match.Groups["RedirectLink"].ToString().Trim()).ToString();
                                     // The followed page gets a null encoding so its own charset is
                                     // detected, and its source replaces this one.
-                                    webpageSource = GetHTMLWebpageFromURL(direLink, timeout_for_each_page_try, null, redirectsFollowed + 1);
+                                    webpageSource = GetHTMLWebpageFromURL(redirectLink, timeout_for_each_page_try, null, redirectsFollowed + 1);
                                 }
                             }
                         }
@@ -255,8 +251,8 @@ namespace AWebCrawlor
                                 if (redirectsFollowed < req.MaximumAutomaticRedirections && regex.IsMatch(webpageSource))
                                 {
                                     Match match = regex.Match(webpageSource);
-                                    String direLink = new Uri(uri, match.Groups["RedirectLink"].ToString().Trim()).ToString();
-                                    finalLink = GetFinalLinkOfPageRedirection(direLink, timeout_for_each_page_try, null, redirectsFollowed + 1);
+                                    String redirectLink = new Uri(uri, match.Groups["RedirectLink"].ToString().Trim()).ToString();
+                                    finalLink = GetFinalLinkOfPageRedirection(redirectLink, timeout_for_each_page_try, null, redirectsFollowed + 1);
                                 }
                             }
                         }
@@ -285,23 +281,23 @@ namespace AWebCrawlor
         {
             // Reads at most 1 MiB in 1 KiB reads; anything beyond is silently dropped, so a 3 MiB
             // body becomes its first 1048576 bytes.
-            int chunkNumber = 1024 * 1024;
-            byte[] bufferArray = new byte[chunkNumber];
-            int readedSize = 0;
-            while (readedSize < chunkNumber)
+            int maxSize = 1024 * 1024;
+            byte[] bufferArray = new byte[maxSize];
+            int readSize = 0;
+            while (readSize < maxSize)
             {
-                int currentSize = s.Read(bufferArray, readedSize, Math.Min(1024, chunkNumber - readedSize));
+                int currentSize = s.Read(bufferArray, readSize, Math.Min(1024, maxSize - readSize));
                 if (currentSize == 0)
                 {
                     break;
                 }
-                readedSize = readedSize + currentSize;
+                readSize = readSize + currentSize;
             }
             // Closes the source stream, so callers must not read it afterward.
             s.Close();
 
             // The MemoryStream wraps the buffer directly and covers only the bytes actually read.
-            MemoryStream memoryStream = new MemoryStream(bufferArray, 0, readedSize);
+            MemoryStream memoryStream = new MemoryStream(bufferArray, 0, readSize);
 
             return memoryStream;
         }

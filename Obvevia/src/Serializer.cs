@@ -100,7 +100,7 @@ namespace Obvevia
 
                     TheSerializer.AssemblyFormat = System.Runtime.Serialization.Formatters.FormatterAssemblyStyle.Simple;
 
-                    DeserializedObject = (object)TheSerializer.Deserialize(DeserializationStream);
+                    DeserializedObject = TheSerializer.Deserialize(DeserializationStream);
                 }
                 catch (Exception Ex)
                 {
@@ -114,9 +114,7 @@ namespace Obvevia
             }
             else  // Serialize/deserialize in the native binary format.
             {
-                BinaryFormatter TheSerializer = null;
-
-                TheSerializer = new BinaryFormatter();
+                BinaryFormatter TheSerializer = new BinaryFormatter();
 
                 FileStream DeserializationStream = new FileStream(Filename, FileMode.Open);
 
@@ -124,7 +122,7 @@ namespace Obvevia
                 {
                     TheSerializer.AssemblyFormat = FormatterAssemblyStyle.Simple;
 
-                    DeserializedObject = (object) TheSerializer.Deserialize(DeserializationStream);
+                    DeserializedObject = TheSerializer.Deserialize(DeserializationStream);
                 }
                 catch (Exception Ex)
                 {
@@ -177,9 +175,7 @@ namespace Obvevia
                     BinaryFormatter serializer =
                         new BinaryFormatter();
                     serializer.AssemblyFormat = FormatterAssemblyStyle.Simple;
-                    object obj = (object)serializer.Deserialize(rawBytes);
-
-                    return obj;
+                    return serializer.Deserialize(rawBytes);
                 }
                 catch (Exception ex)
                 {

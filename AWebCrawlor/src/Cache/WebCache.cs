@@ -18,13 +18,13 @@ namespace AWebCrawlor.Cache
         {
         }
 
-        public static Boolean IsInCache(String url, String log_dir, double outdate_hours, WebCacheType webCacheType)
+        public static Boolean IsInCache(String url, String cache_dir, double outdate_hours, WebCacheType webCacheType)
         {
             // The lock covers the check-and-delete; SaveToCache and GetFromCache take the same
             // lock, so a write cannot overlap a read.
             lock (syncRoot)
             {
-                String pathAndName = GetFilePathAndName(url, log_dir, webCacheType);
+                String pathAndName = GetFilePathAndName(url, cache_dir, webCacheType);
                 FileInfo fi = new FileInfo(pathAndName);
 
                 if (fi.Exists)
@@ -50,17 +50,16 @@ namespace AWebCrawlor.Cache
             }
         }
 
-        static public string GetFromCache(String url, String log_dir, WebCacheType webCacheType)
+        static public string GetFromCache(String url, String cache_dir, WebCacheType webCacheType)
         {
             lock (syncRoot)
             {
-                String pathAndName = GetFilePathAndName(url, log_dir, webCacheType);
+                String pathAndName = GetFilePathAndName(url, cache_dir, webCacheType);
                 try
                 {
                     using (StreamReader sr = new StreamReader(pathAndName, Encoding.UTF8))
                     {
-                        String line = sr.ReadToEnd();
-                        return line;
+                        return sr.ReadToEnd();
                     }
                 }
                 catch
@@ -71,9 +70,9 @@ namespace AWebCrawlor.Cache
             }
         }
 
-        static public void SaveToCache(String content, String url, String log_dir, WebCacheType webCacheType)
+        static public void SaveToCache(String content, String url, String cache_dir, WebCacheType webCacheType)
         {
-            String pathAndName = GetFilePathAndName(url, log_dir, webCacheType);
+            String pathAndName = GetFilePathAndName(url, cache_dir, webCacheType);
             // Overwrites any existing file; content is always stored as UTF-8, matching
             // GetFromCache.
             lock (syncRoot)
@@ -85,19 +84,19 @@ namespace AWebCrawlor.Cache
             }
         }
 
-        public static string GetFilePathAndName(String url, string log_dir, WebCacheType webCacheType)
+        public static string GetFilePathAndName(String url, string cache_dir, WebCacheType webCacheType)
         {
             DirectoryInfo di = null;
             try
             {
-                // An empty log_dir means a WebCache folder relative to the current directory.
-                if (log_dir.Length != 0 && !log_dir.EndsWith("/") && !log_dir.EndsWith("\\"))
+                // An empty cache_dir means a WebCache folder relative to the current directory.
+                if (cache_dir.Length != 0 && !cache_dir.EndsWith("/") && !cache_dir.EndsWith("\\"))
                 {
-                    log_dir += "/";
+                    cache_dir += "/";
                 }
-                di = new DirectoryInfo(log_dir + "WebCache");
+                di = new DirectoryInfo(cache_dir + "WebCache");
                 di.Attributes = FileAttributes.Hidden;
-                if (!Directory.Exists(log_dir + "WebCache"))
+                if (!Directory.Exists(cache_dir + "WebCache"))
                 {
                     di.Create();
                 }
@@ -109,21 +108,21 @@ namespace AWebCrawlor.Cache
 
             // The name is the URL's SHA-256 in hex, the same in every process and runtime, so
             // entries survive a restart and two URLs do not share one file.
-            string log_file_name = BitConverter.ToString(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(url))).Replace("-", "");
-            log_file_name = log_dir + "WebCache/" + log_file_name + ".wpc";
+            string cache_file_name = BitConverter.ToString(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(url))).Replace("-", "");
+            cache_file_name = cache_dir + "WebCache/" + cache_file_name + ".wpc";
             //wpc=WebPageCache
             //the 1 suffix is for plainText formatt
             //the 2 suffix is for html formatt
             if (webCacheType == WebCacheType.PlainText)
             {
-                log_file_name += "1";
+                cache_file_name += "1";
             }
             if (webCacheType == WebCacheType.HTML)
             {
-                log_file_name += "2";
+                cache_file_name += "2";
             }
 
-            return log_file_name;
+            return cache_file_name;
         }
     }
 }
