@@ -198,7 +198,7 @@ namespace Tests
             using (SearchScriptGenerationForm form = new SearchScriptGenerationForm())
             {
                 form.Show();
-                System.Windows.Forms.MenuItem import = AsimTests.FieldOf<System.Windows.Forms.MenuItem>(form, "menuItemImportSearchScritp");
+                System.Windows.Forms.MenuItem import = AsimTests.FieldOf<System.Windows.Forms.MenuItem>(form, "menuItemImportSearchScript");
                 AsimTests.FieldOf<System.Windows.Forms.MenuItem>(form, "menuItemLevel3").PerformClick();
 
                 AsimTests.AnswerDialog("Open", "Open", file);

@@ -45,12 +45,12 @@ namespace SearchScriptCrawler
             // Nodes must allow null.
             if (body == null)
                 return null;
-            String currentHTMLText =MIL.Html.HtmlEncoder.DecodeValue(( body as MIL.Html.HtmlNode).HTML);
+            String currentHTMLText =MIL.Html.HtmlEncoder.DecodeValue(body.HTML);
             // The pattern is expected to define named groups Time, Title, Content and WebLink; a
             // group the pattern lacks yields an empty string.
             Regex regex = new Regex(searchScriptSet[index].RegexPattern);
-            MatchCollection collections = regex.Matches(currentHTMLText);
-            foreach (Match match in collections)
+            MatchCollection matches = regex.Matches(currentHTMLText);
+            foreach (Match match in matches)
             {              
                 String time = match.Groups["Time"].Value;
                 String title = match.Groups["Title"].Value;
@@ -88,7 +88,6 @@ namespace SearchScriptCrawler
         public static List<SearchResultRecord> SearchResultTreeToList(List<SearchResultRecord> treeSearchResultRecords)
         {
             List<SearchResultRecord> list = new List<SearchResultRecord>();
-            list=new List<SearchResultRecord>();
             for (int i = 0; i < treeSearchResultRecords.Count;i++ )
             {
                 SearchResultRecord record = treeSearchResultRecords[i];
@@ -127,16 +126,16 @@ namespace SearchScriptCrawler
         /// </summary>
         private static String GetSignificantSubstring(String s)
         {
-            String[] ss = s.Split(new String[] { "//##//" },StringSplitOptions.RemoveEmptyEntries);
-            String rets="";
+            String[] segments = s.Split(new String[] { "//##//" },StringSplitOptions.RemoveEmptyEntries);
+            String lastSegment="";
             // Last non-blank entry
-            for(int i=0;i<ss.Length;i++)
+            for(int i=0;i<segments.Length;i++)
             {
-                String sub = ss[i].Trim();
+                String sub = segments[i].Trim();
                 if (sub.Length > 0)
-                    rets = ss[i];
+                    lastSegment = segments[i];
             }
-            return rets;
+            return lastSegment;
         }
         /// <summary>
         /// Keeps only the deepest non-blank segment of each field and modifies the records in
@@ -179,7 +178,7 @@ namespace SearchScriptCrawler
                     {
                         return null;
                     }
-                    currentNode = (MIL.Html.HtmlNode)currentNode.FirstChild;
+                    currentNode = currentNode.FirstChild;
                 }
             }
             return currentNode;
@@ -198,14 +197,14 @@ namespace SearchScriptCrawler
             }
             for (int i = 1; i < paths.Length;i++ )
             {
-                currentNode = (MIL.Html.HtmlNode)currentNode.Next;
+                currentNode = currentNode.Next;
                 if (currentNode == null)
                     return null;
                 // Skips text and other non-element siblings, but stops at the last sibling even
                 // when it is not an element.
                 while (!(currentNode is MIL.Html.HtmlElement) && (currentNode.Next != null))
                 {
-                    currentNode = (MIL.Html.HtmlNode)currentNode.Next;
+                    currentNode = currentNode.Next;
                 }
             }          
             return currentNode;

@@ -50,13 +50,13 @@ namespace SearchScriptCrawler
         private System.Windows.Forms.Button buttonRedo;
         private System.Windows.Forms.Button buttonUndo;
         private System.Windows.Forms.Button buttonTest;
-        private System.Windows.Forms.Button bottonCancel;
+        private System.Windows.Forms.Button buttonCancel;
         private System.Windows.Forms.Button buttonAutoSelect;
         private System.Windows.Forms.MenuItem menuItemEncoding;
         private System.Windows.Forms.MenuItem menuItemUTF7;
         private System.Windows.Forms.MenuItem menuItemUTF8;
         private System.Windows.Forms.MenuItem menuItemUnicode;
-        private System.Windows.Forms.MenuItem menuItemUnicodeBigEndia;
+        private System.Windows.Forms.MenuItem menuItemUnicodeBigEndian;
         private System.Windows.Forms.MenuItem menuItemASCII;
         private System.Windows.Forms.MenuItem menuItemGB2312;
         private System.Windows.Forms.MenuItem menuItemBig5;
@@ -67,8 +67,8 @@ namespace SearchScriptCrawler
         private System.Windows.Forms.MenuItem menuItemLevel4;
         private System.Windows.Forms.MenuItem menuItemLevel5;
         private System.Windows.Forms.MenuItem menuItemLevel6;
-        private System.Windows.Forms.MenuItem menuItemImportSearchScritp;
-        private System.Windows.Forms.MenuItem menuItemExportSearchScritp;
+        private System.Windows.Forms.MenuItem menuItemImportSearchScript;
+        private System.Windows.Forms.MenuItem menuItemExportSearchScript;
         private System.Windows.Forms.Panel panel2;
         private System.Windows.Forms.TextBox textBoxUrl;
         private System.Windows.Forms.Label labelUrl;
@@ -120,14 +120,14 @@ namespace SearchScriptCrawler
             this.menuItemUnicode = new System.Windows.Forms.MenuItem();
             this.menuItemUTF7 = new System.Windows.Forms.MenuItem();
             this.menuItemUTF8 = new System.Windows.Forms.MenuItem();
-            this.menuItemUnicodeBigEndia = new System.Windows.Forms.MenuItem();
+            this.menuItemUnicodeBigEndian = new System.Windows.Forms.MenuItem();
             this.menuItemGB2312 = new System.Windows.Forms.MenuItem();
             this.menuItemBig5 = new System.Windows.Forms.MenuItem();
             this.menuItemLoadTargetWebpage = new System.Windows.Forms.MenuItem();
             this.menuItemLoadFromUrl = new System.Windows.Forms.MenuItem();
             this.menuItemLoadFromHtml = new System.Windows.Forms.MenuItem();
-            this.menuItemImportSearchScritp = new System.Windows.Forms.MenuItem();
-            this.menuItemExportSearchScritp = new System.Windows.Forms.MenuItem();
+            this.menuItemImportSearchScript = new System.Windows.Forms.MenuItem();
+            this.menuItemExportSearchScript = new System.Windows.Forms.MenuItem();
             this.OpenHtmlFileDialog = new System.Windows.Forms.OpenFileDialog();
             this.TreeNodeMenu = new System.Windows.Forms.ContextMenu();
             this.mnuViewHTML = new System.Windows.Forms.MenuItem();
@@ -146,7 +146,7 @@ namespace SearchScriptCrawler
             this.panel1 = new System.Windows.Forms.Panel();
             this.buttonAutoSelect = new System.Windows.Forms.Button();
             this.buttonTest = new System.Windows.Forms.Button();
-            this.bottonCancel = new System.Windows.Forms.Button();
+            this.buttonCancel = new System.Windows.Forms.Button();
             this.buttonRedo = new System.Windows.Forms.Button();
             this.buttonUndo = new System.Windows.Forms.Button();
             this.buttonFinish = new System.Windows.Forms.Button();
@@ -274,7 +274,7 @@ namespace SearchScriptCrawler
             this.menuItemUnicode,
             this.menuItemUTF7,
             this.menuItemUTF8,
-            this.menuItemUnicodeBigEndia,
+            this.menuItemUnicodeBigEndian,
             this.menuItemGB2312,
             this.menuItemBig5});
             this.menuItemEncoding.Text = "Encoding";
@@ -315,12 +315,12 @@ namespace SearchScriptCrawler
             this.menuItemUTF8.Text = "UTF-8";
             this.menuItemUTF8.Click += new System.EventHandler(this.menuItemUTF8_Click);
             // 
-            // menuItemUnicodeBigEndia
+            // menuItemUnicodeBigEndian
             // 
-            this.menuItemUnicodeBigEndia.Index = 5;
-            this.menuItemUnicodeBigEndia.RadioCheck = true;
-            this.menuItemUnicodeBigEndia.Text = "Unicode Big Endian";
-            this.menuItemUnicodeBigEndia.Click += new System.EventHandler(this.menuItemUnicodeBigEndia_Click);
+            this.menuItemUnicodeBigEndian.Index = 5;
+            this.menuItemUnicodeBigEndian.RadioCheck = true;
+            this.menuItemUnicodeBigEndian.Text = "Unicode Big Endian";
+            this.menuItemUnicodeBigEndian.Click += new System.EventHandler(this.menuItemUnicodeBigEndian_Click);
             // 
             // menuItemGB2312
             // 
@@ -342,15 +342,15 @@ namespace SearchScriptCrawler
             this.menuItemLoadTargetWebpage.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.menuItemLoadFromUrl,
             this.menuItemLoadFromHtml,
-            this.menuItemImportSearchScritp,
-            this.menuItemExportSearchScritp});
+            this.menuItemImportSearchScript,
+            this.menuItemExportSearchScript});
             this.menuItemLoadTargetWebpage.Text = "&Load Target Webpage";
             // 
             // menuItemLoadFromUrl
             // 
             this.menuItemLoadFromUrl.Index = 0;
             this.menuItemLoadFromUrl.Text = "Load from URL ...";
-            this.menuItemLoadFromUrl.Click += new System.EventHandler(this.menuItem2_Click);
+            this.menuItemLoadFromUrl.Click += new System.EventHandler(this.menuItemLoadFromUrl_Click);
             // 
             // menuItemLoadFromHtml
             // 
@@ -358,17 +358,17 @@ namespace SearchScriptCrawler
             this.menuItemLoadFromHtml.Text = "&Load from HTML file...";
             this.menuItemLoadFromHtml.Click += new System.EventHandler(this.mnuOpenFile_Click);
             // 
-            // menuItemImportSearchScritp
+            // menuItemImportSearchScript
             // 
-            this.menuItemImportSearchScritp.Index = 2;
-            this.menuItemImportSearchScritp.Text = "Import Search Script...";
-            this.menuItemImportSearchScritp.Click += new System.EventHandler(this.menuItemImportSearchScritp_Click);
+            this.menuItemImportSearchScript.Index = 2;
+            this.menuItemImportSearchScript.Text = "Import Search Script...";
+            this.menuItemImportSearchScript.Click += new System.EventHandler(this.menuItemImportSearchScript_Click);
             // 
-            // menuItemExportSearchScritp
+            // menuItemExportSearchScript
             // 
-            this.menuItemExportSearchScritp.Index = 3;
-            this.menuItemExportSearchScritp.Text = "Export Search Script...";
-            this.menuItemExportSearchScritp.Click += new System.EventHandler(this.menuItemExportSearchScritp_Click);
+            this.menuItemExportSearchScript.Index = 3;
+            this.menuItemExportSearchScript.Text = "Export Search Script...";
+            this.menuItemExportSearchScript.Click += new System.EventHandler(this.menuItemExportSearchScript_Click);
             // 
             // OpenHtmlFileDialog
             // 
@@ -533,7 +533,7 @@ namespace SearchScriptCrawler
             // 
             this.panel1.Controls.Add(this.buttonAutoSelect);
             this.panel1.Controls.Add(this.buttonTest);
-            this.panel1.Controls.Add(this.bottonCancel);
+            this.panel1.Controls.Add(this.buttonCancel);
             this.panel1.Controls.Add(this.buttonRedo);
             this.panel1.Controls.Add(this.buttonUndo);
             this.panel1.Controls.Add(this.buttonFinish);
@@ -568,15 +568,15 @@ namespace SearchScriptCrawler
             this.buttonTest.UseVisualStyleBackColor = true;
             this.buttonTest.Click += new System.EventHandler(this.buttonTest_Click);
             // 
-            // bottonCancel
+            // buttonCancel
             // 
-            this.bottonCancel.Location = new System.Drawing.Point(88, 200);
-            this.bottonCancel.Name = "bottonCancel";
-            this.bottonCancel.Size = new System.Drawing.Size(75, 23);
-            this.bottonCancel.TabIndex = 8;
-            this.bottonCancel.Text = "Cancel";
-            this.bottonCancel.UseVisualStyleBackColor = true;
-            this.bottonCancel.Click += new System.EventHandler(this.bottonCancel_Click);
+            this.buttonCancel.Location = new System.Drawing.Point(88, 200);
+            this.buttonCancel.Name = "buttonCancel";
+            this.buttonCancel.Size = new System.Drawing.Size(75, 23);
+            this.buttonCancel.TabIndex = 8;
+            this.buttonCancel.Text = "Cancel";
+            this.buttonCancel.UseVisualStyleBackColor = true;
+            this.buttonCancel.Click += new System.EventHandler(this.buttonCancel_Click);
             // 
             // buttonRedo
             // 
@@ -929,7 +929,7 @@ namespace SearchScriptCrawler
         private Encoding GetHTMLEncoding() {
             return searchScriptSet[currentLevel - 1].HttpEncoding;
         }
-        private void menuItem2_Click(object sender, EventArgs e) {
+        private void menuItemLoadFromUrl_Click(object sender, EventArgs e) {
             URLInputForm urlInputForm = new URLInputForm();
             if (urlInputForm.ShowDialog() == DialogResult.OK) {
                 searchScriptSet[currentLevel - 1].Url = urlInputForm.Url;
@@ -966,7 +966,7 @@ namespace SearchScriptCrawler
             menuItemASCII.Checked = false;
             menuItemUTF7.Checked = false;
             menuItemUTF8.Checked = false;
-            menuItemUnicodeBigEndia.Checked = false;
+            menuItemUnicodeBigEndian.Checked = false;
             menuItemGB2312.Checked = false;
             menuItemBig5.Checked = false;
             //Select the encoding that the user want
@@ -986,7 +986,7 @@ namespace SearchScriptCrawler
                 menuItemUTF8.Checked = true;
             }
             if (Encoding.BigEndianUnicode.Equals(encoding)) {
-                menuItemUnicodeBigEndia.Checked = true;
+                menuItemUnicodeBigEndian.Checked = true;
             }
             if (Encoding.GetEncoding("GB2312").Equals(encoding)) {
                 menuItemGB2312.Checked = true;
@@ -1017,7 +1017,7 @@ namespace SearchScriptCrawler
             SelectEncoding(Encoding.UTF8);
         }
 
-        private void menuItemUnicodeBigEndia_Click(object sender, EventArgs e) {
+        private void menuItemUnicodeBigEndian_Click(object sender, EventArgs e) {
             SelectEncoding(Encoding.BigEndianUnicode);
         }
 
@@ -1194,24 +1194,24 @@ namespace SearchScriptCrawler
         #endregion
 
         #region Test
-        private string GetOutpuString_List_Structure(List<SearchResultRecord> records, bool signifyResult) {
+        private string GetOutputString_List_Structure(List<SearchResultRecord> records, bool signifyResult) {
             string result = "";
             // Flattens the result tree before the optional SignifySearchScriptResults pass.
-            List<SearchResultRecord> flatedList = SearchScriptBasedCrawler.SearchResultTreeToList(records);
+            List<SearchResultRecord> flattenedList = SearchScriptBasedCrawler.SearchResultTreeToList(records);
             if (signifyResult) {
-                flatedList = SearchScriptBasedCrawler.SignifySearchScriptResults(flatedList);
+                flattenedList = SearchScriptBasedCrawler.SignifySearchScriptResults(flattenedList);
             }
-            for (int i = 0; i < flatedList.Count; i++) {
-                result = result + "Time:\t" + flatedList[i].Time + "\r\n" +
-                    "Title:\t" + flatedList[i].Title + "\r\n" +
-                    "Content:\t" + flatedList[i].Content + "\r\n" +
-                    "Weblink:\t" + flatedList[i].Weblink + "\r\n\r\n\r\n";
+            for (int i = 0; i < flattenedList.Count; i++) {
+                result = result + "Time:\t" + flattenedList[i].Time + "\r\n" +
+                    "Title:\t" + flattenedList[i].Title + "\r\n" +
+                    "Content:\t" + flattenedList[i].Content + "\r\n" +
+                    "Weblink:\t" + flattenedList[i].Weblink + "\r\n\r\n\r\n";
             }
             return result;
         }
 
         /// <param name="level">level=0 based</param>
-        private string GetOutpuString_Tree_Structure(List<SearchResultRecord> records, int level) {
+        private string GetOutputString_Tree_Structure(List<SearchResultRecord> records, int level) {
             string result = "";
             if (records == null || records.Count == 0) {
                 return "";
@@ -1227,7 +1227,7 @@ namespace SearchScriptCrawler
                     padding + "WebLink:\t" + rd.Weblink + "\r\n" +
                     "\r\n\r\n\r\n";
                 if (rd.Nodes != null) {
-                    result += GetOutpuString_Tree_Structure(rd.Nodes, level + 1);
+                    result += GetOutputString_Tree_Structure(rd.Nodes, level + 1);
                 }
             }
             return result;
@@ -1239,21 +1239,21 @@ namespace SearchScriptCrawler
             List<SearchResultRecord> records = SearchScriptBasedCrawler.SearchRecords(searchScriptSet[0].Url, SearchScriptSet, 1, searchScriptSet.Count);
 
             TestFormOptions testFormOptions = new TestFormOptions();
-            string criteria = "";
+            string output = "";
 
-            // If the options dialog is not confirmed, criteria stays "" and TestForm still opens.
+            // If the options dialog is not confirmed, output stays "" and TestForm still opens.
             if (testFormOptions.ShowDialog() == DialogResult.OK) {
                 if (testFormOptions.radioButtonTreeStructure.Checked) {
-                    criteria = GetOutpuString_Tree_Structure(records, 0);
+                    output = GetOutputString_Tree_Structure(records, 0);
                 }
                 if (testFormOptions.radioButtonListStructureAll.Checked) {
-                    criteria = GetOutpuString_List_Structure(records, false);
+                    output = GetOutputString_List_Structure(records, false);
                 }
                 if (testFormOptions.radioButtonListStructureSignified.Checked) {
-                    criteria = GetOutpuString_List_Structure(records, true);
+                    output = GetOutputString_List_Structure(records, true);
                 }
             }
-            TestForm form = new TestForm(criteria);
+            TestForm form = new TestForm(output);
             form.ShowDialog();
             form.Focus();
         }
@@ -1267,8 +1267,7 @@ namespace SearchScriptCrawler
         /// </summary>
         private string ReplaceRegexEscapes(string input) {
             string escapes = @"\^[.${*(+)|?<>";
-            char[] es = escapes.ToCharArray();
-            foreach (char e in es) {
+            foreach (char e in escapes) {
                 input = input.Replace(e.ToString(), @"\" + e.ToString());
             }
             return input;
@@ -1284,7 +1283,7 @@ namespace SearchScriptCrawler
             this.DialogResult = DialogResult.OK;
         }
 
-        private void bottonCancel_Click(object sender, EventArgs e) {
+        private void buttonCancel_Click(object sender, EventArgs e) {
             this.DialogResult = DialogResult.Cancel;
         }
 
@@ -1387,7 +1386,7 @@ namespace SearchScriptCrawler
 
         }
 
-        private void menuItemExportSearchScritp_Click(object sender, EventArgs e) {
+        private void menuItemExportSearchScript_Click(object sender, EventArgs e) {
             SaveFileDialog sfd = new SaveFileDialog();
             sfd.Filter = "ASIM Script (*.asim)|*.asim";
             // The default name ends with the day-month-two-digit-year date.
@@ -1411,7 +1410,7 @@ namespace SearchScriptCrawler
             Environment.CurrentDirectory = Application.StartupPath;
         }
 
-        private void menuItemImportSearchScritp_Click(object sender, EventArgs e) {
+        private void menuItemImportSearchScript_Click(object sender, EventArgs e) {
             OpenFileDialog ofd = new OpenFileDialog();
             ofd.Filter = "ASIM Script (*.asim)|*.asim";
             ofd.InitialDirectory = Environment.ExpandEnvironmentVariables("%userprofile%") + "\\Desktop";
